@@ -105,8 +105,8 @@ public class GameManager : MonoBehaviour
             // Keeps the 600:90 ratio at full screen width. For example, a width of 1080 gives 1080
             // / 600 * 90 = 162.
             int h = (int)(w / width * height);   //  高度  = 屏幕宽度  ÷  广告规定宽度  × 广告规定高度 
-            ad.LoadExpressBannerAd(w, h);
-            ad.ShowExpressBannerAd(0, 100);
+            bannerAd.LoadExpressBannerAd(w, h);
+            bannerAd.ShowExpressBannerAd(0, 100);
             bannerAdTime = 20.0f;
         }
     }

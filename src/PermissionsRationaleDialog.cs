@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.Android;
 
 /// <summary>
-/// IMGUI modal asking for external storage write permission, redrawn every frame until Yes is
-/// pressed.
+/// IMGUI modal asking for external storage write permission, redrawn every frame until Yes or No
+/// is pressed.
 /// </summary>
 public class PermissionsRationaleDialog : MonoBehaviour
 {
@@ -15,8 +15,11 @@ public class PermissionsRationaleDialog : MonoBehaviour
     {
         GUI.Label(new Rect(10, 20, kDialogWidth - 20, kDialogHeight - 50), "Please let me use the ExternalStorageWrite.");
 
-        // The No result is not checked, so only Yes closes the window.
-        GUI.Button(new Rect(10, kDialogHeight - 30, 100, 20), "No");
+        // No closes the window without asking.
+        if (GUI.Button(new Rect(10, kDialogHeight - 30, 100, 20), "No"))
+        {
+            windowOpen = false;
+        }
 
         if (GUI.Button(new Rect(kDialogWidth - 110, kDialogHeight - 30, 100, 20), "Yes"))
         {

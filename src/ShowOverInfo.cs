@@ -6,11 +6,10 @@ public class ShowOverInfo : MonoBehaviour
 {
     void Start()
     {
-        // The "#" format prints nothing for zero, so a zero score or chain shows no digits.
         GameManager gm = GameObject.Find("GameManager").GetComponent<GameManager>();
         //出局面板展示分数
-        GetComponent<Text>().text = "本次分: " + gm.score.ToString("#")
-             + "\n" + UserManager.Instance.MaxScore.ToString("最高分: #\n")
-              + gm.MaxKeepMerge.ToString("连续合成: #");
+        GetComponent<Text>().text = "本次分: " + gm.score.ToString("0")
+             + "\n" + UserManager.Instance.MaxScore.ToString("最高分: 0\n")
+              + gm.MaxKeepMerge.ToString("连续合成: 0");
     }
 }
