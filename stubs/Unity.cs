@@ -595,8 +595,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex)
         {
             Engine.Objects.ToList().ForEach(Object.Destroy);
-            Engine.invokes.Clear();
-            Engine.tweens.Clear();
             Engine.building = true;
             Builders[sceneBuildIndex]();
             Engine.building = false;
