@@ -190,7 +190,7 @@ namespace UnityEngine
         // Start runs once for each behaviour that has not started; the other methods only for started ones.
         static void Run(string method)
         {
-            foreach (MonoBehaviour behaviour in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList())
+            foreach (MonoBehaviour behaviour in ActiveComponents().OfType<MonoBehaviour>().Where(b => b.enabled))
             {
                 if (behaviour && behaviour.started != (method == "Start"))
                 {
@@ -206,7 +206,7 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (Component component in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).Where(c => !c.awoken).ToList())
+            foreach (Component component in ActiveComponents().Where(c => !c.awoken))
             {
                 component.awoken = true;
                 Call(component, "Awake");
@@ -218,6 +218,9 @@ namespace UnityEngine
             MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             info?.Invoke(target, BindingFlags.DoNotWrapExceptions, null, info.GetParameters().Length == 0 ? null : new[] { arg }, null);
         }
+
+        // A copy: the handlers it is used for add, destroy and activate objects.
+        internal static List<Component> ActiveComponents() => Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
 
         internal static List<GameObject> Children(Transform parent) => Objects.Where(o => ReferenceEquals(o.transform.parent, parent)).ToList();
 
@@ -559,7 +562,7 @@ namespace UnityEngine.EventSystems
         // Every active text that is a raycast target and whose rect holds the position.
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
-            foreach (UI.Graphic graphic in Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<UI.Graphic>())
+            foreach (UI.Graphic graphic in Engine.ActiveComponents().OfType<UI.Graphic>())
             {
                 RectTransform rect = graphic.GetComponent<RectTransform>();
                 Vector3 centre = rect.position;
