@@ -298,19 +298,23 @@ public class GameManager : MonoBehaviour
 
     public void ShowFeedAd()
     {
-        feedInAd = new DraroVex.Ads.Union.AdAdapter();
+        if (feedInAd != null)
+        {
+            feedInAd.DisposeAds();
+        }
+        var feed = feedInAd = new DraroVex.Ads.Union.AdAdapter();
         // Square ad 200 px narrower than the screen. Shown at x = 100, so it is centred
         // horizontally, with its top at mid height.
         int w = Camera.main.pixelWidth - 200;
         feedInAd.OnAdLoaded = () => {
-            feedInAd.ShowExpressFeedAd(100, Camera.main.pixelHeight / 2);
+            feed.ShowExpressFeedAd(100, Camera.main.pixelHeight / 2);
         };
         feedInAd.LoadExpressFeedAd(w, w);
     }
 
     /// <summary>
     /// The early returns also freeze runingTime and the combo timer while the game is paused or the
-    /// pointer is over UI.
+    /// pointer is over UI with no press held from the game area.
     /// </summary>
     public void Update()
     {
@@ -318,10 +322,10 @@ public class GameManager : MonoBehaviour
         if (UserManager.Instance.GameStatus != (int)GameStatus.Playing) { return; }
 
         // 用于判断 ---点击的是区域是否在UI上
-        if (EventSystem.current.IsPointerOverGameObject()) { return; }
+        if (!IsTouch && EventSystem.current.IsPointerOverGameObject()) { return; }
 
         // 判断手指2D位置是否包含在UI上
-        if (IsPointerOverGameObject(Input.mousePosition)) { return; }
+        if (!IsTouch && IsPointerOverGameObject(Input.mousePosition)) { return; }
 
         if (Input.GetMouseButtonDown(0))
         {

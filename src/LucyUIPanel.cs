@@ -4,8 +4,8 @@ using UnityEngine.Events;
 using DG.Tweening;
 
 /// <summary>
-/// Lucky wheel. The pointer spins until 1.5 s and then snaps to an angle. The prize depends on
-/// whether the start button is pressed before or after the 5 s mark.
+/// Lucky wheel. The pointer spins until 1.5 s and then snaps to an angle, which moves at the 5 s
+/// mark. The prize depends on whether the start button is pressed before or after that mark.
 /// </summary>
 public class LucyUIPanel : MonoBehaviour
 {
@@ -70,6 +70,7 @@ public class LucyUIPanel : MonoBehaviour
     private void IsTime()
     {
         isTime = false;
+        RotateMovePowe();
     }
 
     //拉姆指针
@@ -77,8 +78,8 @@ public class LucyUIPanel : MonoBehaviour
     {
         isPause = false;
 
-        // This runs at 1.5 s, before IsTime flips the flag at 5 s, so the pointer lands on the
-        // mPower angle.
+        // At 1.5 s the pointer lands on the mPower angle; IsTime calls this again at 5 s, when it
+        // moves to the mWorm angle.
         if (isTime)
         {
             mRoolPointer.localRotation = Quaternion.Euler(new Vector3(0, 0, mPower));

@@ -64,6 +64,11 @@ static void Show()
         {
             Console.WriteLine($"cube {cube.ID}: number {cube.Num}, texture {obj.GetComponent<Renderer>().material.mainTexture.name}, velocity {obj.GetComponent<Rigidbody>().velocity}");
         }
+        RectTransform rect = obj.GetComponent<RectTransform>();
+        if (rect != null && rect.localRotation.z != 0)
+        {
+            Console.WriteLine($"{obj.Path}: turned {2 * MathF.Atan2(rect.localRotation.z, rect.localRotation.w) * 180 / MathF.PI:0.#}°");
+        }
     }
     GameManager game = GameManager.GetInstance();
     if (game)

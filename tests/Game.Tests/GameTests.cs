@@ -255,16 +255,16 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData(100, "PowerfulProp", -126, "Dj2")]
-    [InlineData(300, "WormProp", 1, "Dj1")]
-    public void LuckyWheel_StartGrantsPropByTime(int frames, string icon, float iconY, string label)
+    [InlineData(100, 67.5f, "PowerfulProp", -126, "Dj2")]
+    [InlineData(300, 120f, "WormProp", 1, "Dj1")]
+    public void LuckyWheel_PointerShowsAndStartGrantsPropByTime(int frames, float angle, string icon, float iconY, string label)
     {
         Load(1);
         Transform pointer = GameObject.Find("PanObj/Pan").transform;
         Engine.Step(10);
         Assert.NotEqual(Quaternion.identity, pointer.localRotation);
         Engine.Step(frames);
-        Assert.InRange(2 * MathF.Atan2(pointer.localRotation.z, pointer.localRotation.w) * 180 / MathF.PI, 67.5f, 70f);
+        Assert.InRange(2 * MathF.Atan2(pointer.localRotation.z, pointer.localRotation.w) * 180 / MathF.PI, angle, angle + 2.5f);
         int before = label == "Dj1" ? User.Prop01 : User.Prop02;
         Click("LucyUIPanel", "OnLuckyToStartBtnClick");
         Assert.Contains("ad: reward shown full screen", this.output.ToString());
