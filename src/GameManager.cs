@@ -221,7 +221,7 @@ public class GameManager : MonoBehaviour
         // 每次创建都会增加guid序列，进入一个新的id
         this.idIndex++;
         // 克隆一个方块
-        GameObject obj = GameObject.Instantiate(this.cubeTpl, center, Quaternion.identity) as GameObject;
+        GameObject obj = GameObject.Instantiate(this.cubeTpl, center, Quaternion.identity);
         // IDs rise by one per spawn and are never reused. RedWall compares them to tell the
         // current box from the others.
         CuteBox cuteBox = obj.GetComponent<CuteBox>();
