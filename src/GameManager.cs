@@ -76,13 +76,13 @@ public class GameManager : MonoBehaviour
 
     public void FixedUpdate()
     {
-        LoadBnanerAD();
+        LoadBannerAD();
     }
 
     /// <summary>
     /// 加载banner广告
     /// </summary>
-    private void LoadBnanerAD()
+    private void LoadBannerAD()
     {
         // 每20s刷新一次
         bannerAdTime -= Time.deltaTime;

@@ -33,17 +33,17 @@ public class HigScore
     {
         // The Text objects are looked up again on every call, so the paths must match the current
         // scene hierarchy.
-        preserScoreText = GameObject.Find("Main Camera/Canvas/ToolsBtns/CurrentScore").GetComponent<Text>();
+        presetScoreText = GameObject.Find("Main Camera/Canvas/ToolsBtns/CurrentScore").GetComponent<Text>();
         higScoreText = GameObject.Find("Main Camera/Canvas/ToolsBtns/MaxScore").GetComponent<Text>();
 
-        preserScoreText.text = presetScore.ToString();
+        presetScoreText.text = presetScore.ToString();
         higScoreText.text = higScore.ToString();
     }
 
     public int presetScore = 0;
     public int higScore = 0;
 
-    Text preserScoreText;
+    Text presetScoreText;
     Text higScoreText;
     //是否打开游戏界面的最高序列显示
     public bool isGameUiShow = false;

@@ -12,7 +12,7 @@ public class LucyUIPanel : MonoBehaviour
     private bool isTime = true;   
     private bool isPause = true;
     
-    private RectTransform mRoolPointer;
+    private RectTransform mRollPointer;
     private float initSpeed;
     private float stopSpeed;
     private float delta;
@@ -37,7 +37,7 @@ public class LucyUIPanel : MonoBehaviour
 
         PowerfulPropPos = GameObject.Find("Main Camera/Canvas/ToolsBtns/PowerfulProp").GetComponent<RectTransform>();
         mWormPropPos = GameObject.Find("Main Camera/Canvas/ToolsBtns/WormProp").GetComponent<RectTransform>();
-        mRoolPointer = GameObject.Find("Canvas/LucyUIPanel/PanObj/Pan").GetComponent<RectTransform>();
+        mRollPointer = GameObject.Find("Canvas/LucyUIPanel/PanObj/Pan").GetComponent<RectTransform>();
     }
 
     void Start()
@@ -56,7 +56,7 @@ public class LucyUIPanel : MonoBehaviour
         // Spins clockwise (negative z) at initSpeed degrees per second.
         if (isPause)
         {
-            mRoolPointer.Rotate(new Vector3(0, 0, -1) * initSpeed * Time.deltaTime);
+            mRollPointer.Rotate(new Vector3(0, 0, -1) * initSpeed * Time.deltaTime);
             initSpeed -= delta;
 
             if (initSpeed <= 0)
@@ -82,11 +82,11 @@ public class LucyUIPanel : MonoBehaviour
         // moves to the mWorm angle.
         if (isTime)
         {
-            mRoolPointer.localRotation = Quaternion.Euler(new Vector3(0, 0, mPower));
+            mRollPointer.localRotation = Quaternion.Euler(new Vector3(0, 0, mPower));
         }
         else if (!isTime)
         {
-            mRoolPointer.localRotation = Quaternion.Euler(new Vector3(0, 0, mWorm));
+            mRollPointer.localRotation = Quaternion.Euler(new Vector3(0, 0, mWorm));
         }
     }
 
